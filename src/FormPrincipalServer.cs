@@ -292,6 +292,10 @@ namespace AlveNor
                 this.Hide();
                 e.Cancel = true;
             }
+            else
+            {
+                Stop();
+            }
         }
 
         private void TimerPing_Tick(object sender, EventArgs e)
@@ -412,13 +416,13 @@ namespace AlveNor
                 // Clears the last fingerprint so it is not shown when the window comes back.
                 pictureBoxHuella.Image = null;
                 pictureBoxHuella.Update();
-                minimizar();
+                Invoke(new MethodInvoker(minimizar));
             }
             if (e.Message == "MAXIMIZAR")
             {
                 pictureBoxHuella.Image = null;
                 pictureBoxHuella.Update();
-                maximizar();
+                Invoke(new MethodInvoker(maximizar));
             }
             if (e.Message == "PING")
             {

@@ -98,5 +98,83 @@ namespace AlveNor.Tests
                 Assert.False(programa.Registro("Puede comenzar a escanear"));
             }
         }
+
+        [Fact]
+        public void Comandos_MinimizarMaximizarPingYOtroTexto()
+        {
+            using (ServidorDePrueba servidor = new ServidorDePrueba())
+            using (Programa programa = new Programa(true))
+            {
+                servidor.Siguiente();
+                PictureBox pictureBoxHuella = programa.Campo<PictureBox>("pictureBoxHuella");
+                NotifyIcon notifyIconTray = programa.Campo<NotifyIcon>("notifyIconTray");
+                pictureBoxHuella.Image = new Bitmap(Image.FromStream(new MemoryStream(Imagen())));
+
+                servidor.Enviar("MINIMIZAR");
+                Programa.Esperar(() => !programa.Form.Visible);
+                Assert.True(notifyIconTray.Visible);
+                Assert.Null(pictureBoxHuella.Image);
+
+                pictureBoxHuella.Image = new Bitmap(Image.FromStream(new MemoryStream(Imagen())));
+                servidor.Enviar("MAXIMIZAR");
+                Programa.Esperar(() => programa.Form.Visible && pictureBoxHuella.Image == null);
+                Assert.False(notifyIconTray.Visible);
+
+                servidor.Enviar("PING");
+                Programa.Esperar(() => servidor.Recibidos.Contains("PONG"));
+
+                servidor.Enviar("HOLA");
+                Programa.Esperar(() => programa.Campo<string[]>("eventos").Any(e => e != null && Regex.IsMatch(e, @"^\d{1,2}:\d\d:\d\d Mensaje recibido HOLA$")));
+            }
+        }
+
+        [Fact]
+        public void Inactividad_EnviaPingCierraYReconectaALaDireccionGuardada()
+        {
+            using (ServidorDePrueba otro = new ServidorDePrueba())
+            using (ServidorDePrueba callado = new ServidorDePrueba(true))
+            using (Programa programa = new Programa(true))
+            {
+                callado.Siguiente();
+                Stopwatch silencio = Stopwatch.StartNew();
+                Assert.Equal("PING", callado.Siguiente());
+                Assert.InRange(silencio.Elapsed.TotalSeconds, 4, 6);
+                Programa.Esperar(() => programa.Registro("Conexión cerrada"), 4);
+                Assert.InRange(silencio.Elapsed.TotalSeconds, 6, 8);
+                Properties.Settings.Default.servidor = otro.Direccion;
+                Assert.StartsWith("{ \"type\": \"connect\"", otro.Siguiente(15));
+                Assert.True(programa.Registro("Intentando conectar en 7"));
+                Assert.True(programa.Registro("Reconectando..."));
+            }
+        }
+
+        [Fact]
+        public void Bandeja_CerrarYMinimizarOcultanYSalirDetieneLaCaptura()
+        {
+            using (ServidorDePrueba servidor = new ServidorDePrueba())
+            using (Programa programa = new Programa(true))
+            {
+                NotifyIcon notifyIconTray = programa.Campo<NotifyIcon>("notifyIconTray");
+                programa.EnUI(programa.Form.Close);
+                Assert.False(programa.Form.IsDisposed);
+                Assert.False(programa.Form.Visible);
+                Assert.True(notifyIconTray.Visible);
+
+                programa.EnUI(() =>
+                {
+                    notifyIconTray.Visible = false;
+                    programa.Form.Show();
+                });
+                // Plain Xvfb has no window manager: mark the window minimized as one would.
+                Process.Start("xprop", "-name \"" + programa.Form.Text + "\" -f _NET_WM_STATE 32a -set _NET_WM_STATE _NET_WM_STATE_HIDDEN").WaitForExit();
+                Programa.Esperar(() => !programa.Form.Visible && notifyIconTray.Visible);
+
+                programa.EnUI(Application.Exit);
+                Programa.Esperar(() => programa.Form.IsDisposed);
+                programa.Escanear(Imagen());
+                Thread.Sleep(1500);
+                Assert.NotEmpty(Directory.GetFiles(programa.Lector));
+            }
+        }
     }
 }
