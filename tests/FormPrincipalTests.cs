@@ -108,14 +108,14 @@ namespace AlveNor.Tests
                 servidor.Siguiente();
                 PictureBox pictureBoxHuella = programa.Campo<PictureBox>("pictureBoxHuella");
                 NotifyIcon notifyIconTray = programa.Campo<NotifyIcon>("notifyIconTray");
-                pictureBoxHuella.Image = new Bitmap(Image.FromStream(new MemoryStream(Imagen())));
+                programa.EnUI(() => pictureBoxHuella.Image = new Bitmap(Image.FromStream(new MemoryStream(Imagen()))));
 
                 servidor.Enviar("MINIMIZAR");
                 Programa.Esperar(() => !programa.Form.Visible);
                 Assert.True(notifyIconTray.Visible);
                 Assert.Null(pictureBoxHuella.Image);
 
-                pictureBoxHuella.Image = new Bitmap(Image.FromStream(new MemoryStream(Imagen())));
+                programa.EnUI(() => pictureBoxHuella.Image = new Bitmap(Image.FromStream(new MemoryStream(Imagen()))));
                 servidor.Enviar("MAXIMIZAR");
                 Programa.Esperar(() => programa.Form.Visible && pictureBoxHuella.Image == null);
                 Assert.False(notifyIconTray.Visible);

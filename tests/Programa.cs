@@ -32,7 +32,6 @@ namespace AlveNor.Tests
 
         public Programa(bool conLector, ThreadStart arranque)
         {
-            Directory.CreateDirectory(Lector);
             Environment.SetEnvironmentVariable("DPFP_LECTOR", conLector ? Lector : null);
             hilo = new Thread(arranque);
             hilo.SetApartmentState(ApartmentState.STA);
@@ -55,6 +54,8 @@ namespace AlveNor.Tests
 
         public void Escanear(byte[] archivo)
         {
+            // The reader connects when its folder appears, so that it logs nothing at start.
+            Directory.CreateDirectory(Lector);
             File.WriteAllBytes(Path.Combine(Lector, Path.GetRandomFileName()), archivo);
         }
 
