@@ -40,7 +40,6 @@ namespace DPFP.Capture
     public class Capture
     {
         private readonly string carpeta;
-        private Thread hilo;
         private volatile bool capturando;
 
         public EventHandler EventHandler { get; set; }
@@ -55,8 +54,7 @@ namespace DPFP.Capture
         public void StartCapture()
         {
             capturando = true;
-            hilo = new Thread(Vigilar) { IsBackground = true };
-            hilo.Start();
+            new Thread(Vigilar) { IsBackground = true }.Start();
         }
 
         public void StopCapture()

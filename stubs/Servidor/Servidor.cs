@@ -52,13 +52,14 @@ namespace Servidor
         public static void Main(string[] args)
         {
             string direccion = args.Length > 0 ? args[0] : "ws://localhost:8080/";
+            string ruta = new Uri(direccion).AbsolutePath;
             WebSocketServer servidor = new WebSocketServer(direccion);
-            servidor.AddWebSocketService<Lector>(new Uri(direccion).AbsolutePath);
+            servidor.AddWebSocketService<Lector>(ruta);
             servidor.Start();
             Console.WriteLine("Escuchando en " + direccion);
             string linea;
             while ((linea = Console.ReadLine()) != null)
-                servidor.WebSocketServices[new Uri(direccion).AbsolutePath].Sessions.Broadcast(linea);
+                servidor.WebSocketServices[ruta].Sessions.Broadcast(linea);
             servidor.Stop();
         }
     }
