@@ -163,6 +163,8 @@ namespace AlveNor
             MemoryStream ms = new MemoryStream();
             bmp.Save(ms, ImageFormat.Png);
             byte[] byteImage = ms.ToArray();
+            bmp.Dispose();
+            ms.Dispose();
             // Base64 uses only letters, digits, '+', '/' and '=', so it goes inside the JSON
             // string without escaping.
             String encBase64 = Convert.ToBase64String(byteImage);
@@ -229,11 +231,17 @@ namespace AlveNor
         {
             // Rotates the SDK bitmap in place before enhancement.
             bitmap.RotateFlip(RotateFlipType.Rotate180FlipNone);
-            bitmap = Tools.AdjustContrast(bitmap, 16);
-            bitmap = Tools.ClipToCircle(bitmap);
+            using (Bitmap muestra = bitmap)
+                bitmap = Tools.AdjustContrast(muestra, 16);
+            using (Bitmap contraste = bitmap)
+                bitmap = Tools.ClipToCircle(contraste);
             Size tamanio = pictureBoxHuella.Size;
+            Image anterior = pictureBoxHuella.Image;
             // Scaling to the picture box fixes the size of the image Procesar sends.
-            pictureBoxHuella.Image = new Bitmap(bitmap, tamanio);
+            using (bitmap)
+                pictureBoxHuella.Image = new Bitmap(bitmap, tamanio);
+            if (anterior != null)
+                anterior.Dispose();
         }
 
         ///<summary>
@@ -254,11 +262,15 @@ namespace AlveNor
         {
             // Example: after 3602 prompts indiceEvento is 2. Slots 0 and 1 hold the two newest
             // entries and slot 2 the oldest.
-            eventos[indiceEvento] = prompt;
-            indiceEvento++;
-            if (indiceEvento >= eventos.Length)
+            // The reader's, the socket's and the UI thread all log here; the lock keeps the index in range.
+            lock (eventos)
             {
-                indiceEvento = 0;
+                eventos[indiceEvento] = prompt;
+                indiceEvento++;
+                if (indiceEvento >= eventos.Length)
+                {
+                    indiceEvento = 0;
+                }
             }
             toolStripStatusLabel.Text = prompt;
         }
@@ -445,6 +457,7 @@ namespace AlveNor
                 // list entries oldest first.
                 FormConfiguracion formConfiguracion = new FormConfiguracion(eventos, indiceEvento);
                 formConfiguracion.ShowDialog();
+                formConfiguracion.Dispose();
             }
         }
 

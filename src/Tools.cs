@@ -68,6 +68,7 @@ namespace AlveNor
             Bitmap result = new Bitmap(maxWidth, maxHeight);
             Graphics graphics = Graphics.FromImage(result);
             graphics.Clear(Color.White);
+            graphics.Dispose();
             using (Graphics graphics2 = Graphics.FromImage(result))
             {
                 // The image is centered at its own size, not resized. If it is larger than the
@@ -118,6 +119,7 @@ namespace AlveNor
                 path.AddEllipse(rect);
                 graphics.SetClip(path);
                 graphics.DrawImage(origen, 0, 0);
+                path.Dispose();
                 return image;
             }
         }
