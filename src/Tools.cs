@@ -61,10 +61,8 @@ namespace AlveNor
 
         public static Bitmap ScaleImage(Bitmap image, int maxWidth, int maxHeight)
         {
-            int scaleX = 1;
-            int scaleY = 1;
-            int width = image.Width * scaleX;
-            int height = image.Height * scaleY;
+            int width = image.Width;
+            int height = image.Height;
             Bitmap result = new Bitmap(maxWidth, maxHeight);
             Graphics graphics = Graphics.FromImage(result);
             graphics.Clear(Color.White);
@@ -85,8 +83,7 @@ namespace AlveNor
         {
             // IPv4 addresses always pass this filter. First throws if the host has no address left
             // after filtering.
-            string str = Dns.GetHostEntry(Dns.GetHostName()).AddressList.Where<IPAddress>(ips => !ips.IsIPv6LinkLocal && !ips.IsIPv6Multicast && !ips.IsIPv6SiteLocal).First<IPAddress>().ToString();
-            return str;
+            return Dns.GetHostEntry(Dns.GetHostName()).AddressList.Where(ips => !ips.IsIPv6LinkLocal && !ips.IsIPv6Multicast && !ips.IsIPv6SiteLocal).First().ToString();
         }
 
         public static string VersionLabel()
@@ -107,7 +104,7 @@ namespace AlveNor
             Bitmap image = new Bitmap(origen.Width, origen.Height, origen.PixelFormat);
             using (Graphics graphics = Graphics.FromImage(image))
             {
-                RectangleF rect = new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
+                RectangleF rect = new RectangleF(0f, 0f, image.Width, image.Height);
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 using (Brush brush = new SolidBrush(Color.White))
                 {
