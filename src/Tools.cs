@@ -93,10 +93,10 @@ namespace AlveNor
             if (ApplicationDeployment.IsNetworkDeployed)
             {
                 Version currentVersion = ApplicationDeployment.CurrentDeployment.CurrentVersion;
-                return string.Format("{0}.{1}.{2}.{3}", new object[] { currentVersion.Major, currentVersion.Minor, currentVersion.Build, currentVersion.Revision, Assembly.GetEntryAssembly().GetName().Name });
+                return string.Format("{0}.{1}.{2}.{3}", currentVersion.Major, currentVersion.Minor, currentVersion.Build, currentVersion.Revision, Assembly.GetEntryAssembly().GetName().Name);
             }
-            Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
-            return string.Format("{0}.{1}.{2}.{3}", new object[] { version2.Major, version2.Minor, version2.Build, version2.Revision, Assembly.GetEntryAssembly().GetName().Name });
+            Version version = Assembly.GetExecutingAssembly().GetName().Version;
+            return string.Format("{0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, version.Revision, Assembly.GetEntryAssembly().GetName().Name);
         }
 
         public static Bitmap ClipToCircle(Bitmap origen)
